@@ -103,8 +103,8 @@ public static class Commands {
 		}
 		PlayerController player = sim.curPlayer;
 		Transform p = player.transform;
-		screen.WriteLine("player: {0} heading {1:0} clip {2} alive {3} swimming {4}", p.position, p.eulerAngles.y,
-			((Animation)Scene.Get(player, "animationBody")).clip, Scene.Get(player, "isAlive"), Scene.Get(player, "isSwimming"));
+		screen.WriteLine("player: {0} heading {1:0} clip {2} alive {3} swimming {4} fov {5:0}", p.position, p.eulerAngles.y,
+			((Animation)Scene.Get(player, "animationBody")).clip, Scene.Get(player, "isAlive"), Scene.Get(player, "isSwimming"), Camera.main.fieldOfView);
 		foreach(GameObject go in Host.objects){
 			if(go.activeInHierarchy && go.transform.parent == null && go != player.gameObject && go.collider != null
 				&& go.GetComponent<Terrain>() == null && Vector3.Distance(go.transform.position, p.position) <= 30f){

@@ -172,6 +172,9 @@ public static class Scene {
 		GameObject singleJoystick = Make("singleJoystick", gui, 0, 0);
 		player.fullJoystick = singleJoystick.AddComponent<UIJoystick>();
 		Set(sim, "singleJoystick", singleJoystick);
+		foreach(UIJoystick joystick in new UIJoystick[]{ player.speedJoystick, player.turnJoystick, player.fullJoystick }){
+			joystick.gameObject.AddComponent<UISprite>().spriteName = "joystick";
+		}
 		Set(sim, "colorUnlockables", Unlockables("colorUnlockables", new int[]{1, 1, 5, 10, 15, 20, 30, 40}));
 		Set(sim, "maneColorUnlockables", Unlockables("maneColorUnlockables", new int[]{1, 5, 10, 20}));
 		GameObject factPanel = Make("animalFactPanel", gui, 0, 0);
@@ -222,6 +225,7 @@ public static class Scene {
 		TweenScale factScale = factPanel.GetComponent<TweenScale>();
 		factScale.to = new Vector3(1, 1, 1);
 		factScale.duration = 0.3f;
+		((UISprite)Get(sim, "runCooldownSprite")).spriteName = "running";
 		((UISprite)Get(sim, "runCooldownSprite")).enabled = false;
 		((UISprite)Get(sim, "denMapIcon")).spriteName = "hiddenObject";
 		((UISprite)Get(player, "biteStackSprite")).spriteName = "biteStack";

@@ -10,10 +10,12 @@ namespace UnityEngine {
 	public static class Host {
 		public const float step = 0.02f;
 		public static List<GameObject> objects = new List<GameObject>();
+		// Every script, in the order it was added.
+		internal static List<MonoBehaviour> scripts = new List<MonoBehaviour>();
 		internal static List<Timer> invokes = new List<Timer>();
 		internal static List<Timer> coroutines = new List<Timer>();
 		private static int frame;
-		private static Dictionary<string, MethodInfo> methods = new Dictionary<string, MethodInfo>();
+		private static Dictionary<(Type, string, int), MethodInfo> methods = new Dictionary<(Type, string, int), MethodInfo>();
 
 		internal class Timer {
 			public MonoBehaviour owner;
@@ -25,6 +27,7 @@ namespace UnityEngine {
 		/// <summary>Empties the world and resets the clock, the input and the engine's settings.</summary>
 		public static void Reset(int seed, string prefsPath){
 			objects.Clear();
+			scripts.Clear();
 			invokes.Clear();
 			coroutines.Clear();
 			Physics.Reset();
@@ -55,21 +58,22 @@ namespace UnityEngine {
 			Time.time = frame * step;
 			Time.deltaTime = step;
 			Awaken();
-			foreach(MonoBehaviour b in LiveScripts()){
-				if(!b.started && b.enabled){
+			List<MonoBehaviour> live = LiveScripts();
+			foreach(MonoBehaviour b in live){
+				if(!b.started && b.enabled && IsLive(b)){
 					b.started = true;
 					Call(b, "Start");
 				}
 			}
-			foreach(MonoBehaviour b in LiveScripts()){
-				if(b.started && b.enabled){
-					Call(b, "FixedUpdate");
+			foreach(MonoBehaviour b in live){
+				if(b.started && b.enabled && IsLive(b)){
+					CallLoop(b, 0);
 				}
 			}
 			Physics.Simulate(step);
 			foreach(MonoBehaviour b in LiveScripts()){
 				if(b.started && b.enabled && IsLive(b)){
-					Call(b, "Update");
+					CallLoop(b, 1);
 				}
 			}
 			RunTimers();
@@ -125,17 +129,8 @@ namespace UnityEngine {
 		}
 
 		private static List<MonoBehaviour> LiveScripts(){
-			List<MonoBehaviour> list = new List<MonoBehaviour>();
-			foreach(GameObject go in objects.ToArray()){
-				if(go.activeInHierarchy){
-					foreach(Component c in go.components){
-						if(c is MonoBehaviour){
-							list.Add((MonoBehaviour)c);
-						}
-					}
-				}
-			}
-			return list;
+			scripts.RemoveAll(b => b.destroyed);
+			return scripts.FindAll(b => b.gameObject.activeInHierarchy);
 		}
 
 		private static void Call(MonoBehaviour b, string methodName){
@@ -145,9 +140,22 @@ namespace UnityEngine {
 			}
 		}
 
+		// A script type's Update and FixedUpdate, looked up once.
+		private static Dictionary<Type, MethodInfo[]> loops = new Dictionary<Type, MethodInfo[]>();
+		private static void CallLoop(MonoBehaviour b, int which){
+			MethodInfo[] m;
+			if(!loops.TryGetValue(b.GetType(), out m)){
+				m = new MethodInfo[]{ FindMethod(b.GetType(), "FixedUpdate", 0), FindMethod(b.GetType(), "Update", 0) };
+				loops[b.GetType()] = m;
+			}
+			if(m[which] != null){
+				m[which].Invoke(b, null);
+			}
+		}
+
 		/// <summary>The named method, private ones too, with that many parameters, or null.</summary>
 		public static MethodInfo FindMethod(Type type, string methodName, int parameters){
-			string key = type.FullName + "." + methodName + "/" + parameters;
+			(Type, string, int) key = (type, methodName, parameters);
 			MethodInfo found;
 			if(!methods.TryGetValue(key, out found)){
 				for(Type t = type; t != null && found == null; t = t.BaseType){

@@ -127,7 +127,14 @@ namespace UnityEngine {
 		public Transform transform { get { return myTransform; } }
 		public bool activeSelf { get { return active; } }
 		public bool activeInHierarchy {
-			get { return active && !destroyed && (myTransform.parent == null || myTransform.parent.gameObject.activeInHierarchy); }
+			get {
+				for(Transform t = myTransform; (object)t != null; t = t.parent){
+					if(!t.gameObject.active || t.gameObject.destroyed){
+						return false;
+					}
+				}
+				return true;
+			}
 		}
 		public void SetActive(bool value){
 			active = value;
@@ -139,6 +146,11 @@ namespace UnityEngine {
 			Component c = (Component)Activator.CreateInstance(type, true);
 			c.gameObject = this;
 			components.Add(c);
+			if(c is Rigidbody || (c is Collider && ((Collider)c).Radius >= 0)){
+				Physics.all.Add(c);
+			}else if(c is MonoBehaviour){
+				Host.scripts.Add((MonoBehaviour)c);
+			}
 			return c;
 		}
 		public T GetComponent<T>(){

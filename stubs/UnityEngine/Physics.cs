@@ -58,10 +58,15 @@ namespace UnityEngine {
 
 	public static class Physics {
 		private static HashSet<(Collider, Collider)> contacts = new HashSet<(Collider, Collider)>();
+		private static List<Collider> known = new List<Collider>();
+		// Every body and every collider with a radius, live or not.
+		internal static List<Component> all = new List<Component>();
 		private const float gravity = 9.81f;
 
 		internal static void Reset(){
 			contacts.Clear();
+			known.Clear();
+			all.Clear();
 		}
 
 		/// <summary>Hits enabled colliders of live objects (not one the ray starts in) and the terrain, nearest first.</summary>
@@ -93,16 +98,12 @@ namespace UnityEngine {
 			return (object)hitInfo.collider != null;
 		}
 
+		// The colliders of live objects as of the last physics step; a ray checks that they are still on.
 		private static List<Collider> LiveColliders(){
 			List<Collider> list = new List<Collider>();
-			foreach(GameObject go in Host.objects.ToArray()){
-				if(go.activeInHierarchy){
-					foreach(Component c in go.components){
-						Collider col = c as Collider;
-						if(col != null && col.enabled && col.Radius >= 0){
-							list.Add(col);
-						}
-					}
+			foreach(Collider c in known){
+				if(c.enabled && !c.destroyed && c.gameObject.activeInHierarchy){
+					list.Add(c);
 				}
 			}
 			return list;
@@ -118,30 +119,50 @@ namespace UnityEngine {
 		/// <summary>One physics step: moves bodies, then sends trigger enter and exit events.</summary>
 		internal static void Simulate(float dt){
 			Terrain terrain = Terrain.activeTerrain;
-			foreach(GameObject go in Host.objects.ToArray()){
-				Rigidbody body = go.rigidbody;
-				if(body == null || body.isKinematic || !go.activeInHierarchy){
+			known.Clear();
+			all.RemoveAll(c => c.destroyed);
+			foreach(Component c in all.ToArray()){
+				if(!c.gameObject.activeInHierarchy){
 					continue;
 				}
-				if(body.useGravity){
-					body.velocity.y -= gravity * dt;
+				Rigidbody body = c as Rigidbody;
+				if(body == null){
+					known.Add((Collider)c);
+				}else if(!body.isKinematic){
+					if(body.useGravity){
+						body.velocity.y -= gravity * dt;
+					}
+					Vector3 position = c.transform.position + body.velocity * dt;
+					if(terrain != null && body.useGravity && position.y < terrain.groundY){
+						position.y = terrain.groundY;
+						body.velocity.y = 0;
+					}
+					c.transform.position = position;
 				}
-				Vector3 position = go.transform.position + body.velocity * dt;
-				if(terrain != null && body.useGravity && position.y < terrain.groundY){
-					position.y = terrain.groundY;
-					body.velocity.y = 0;
-				}
-				go.transform.position = position;
 			}
 
+			// Each collider's sphere and root, worked out once for the step.
 			List<Collider> colliders = LiveColliders();
+			int count = colliders.Count;
+			Vector3[] centers = new Vector3[count];
+			float[] radii = new float[count];
+			Transform[] roots = new Transform[count];
+			bool[] triggers = new bool[count];
+			for(int i = 0; i < count; ++i){
+				triggers[i] = colliders[i].isTrigger;
+				centers[i] = colliders[i].transform.position;
+				radii[i] = Radius(colliders[i]);
+				roots[i] = Root(colliders[i].transform);
+			}
 			HashSet<(Collider, Collider)> now = new HashSet<(Collider, Collider)>();
-			for(int i = 0; i < colliders.Count; ++i){
-				for(int j = i + 1; j < colliders.Count; ++j){
-					Collider a = colliders[i], b = colliders[j];
-					if((a.isTrigger || b.isTrigger) && Root(a.transform) != Root(b.transform)
-						&& Vector3.Distance(a.transform.position, b.transform.position) < Radius(a) + Radius(b)){
-						now.Add((a, b));
+			for(int i = 0; i < count; ++i){
+				for(int j = i + 1; j < count; ++j){
+					if(triggers[i] || triggers[j]){
+						float dx = centers[i].x - centers[j].x, dy = centers[i].y - centers[j].y, dz = centers[i].z - centers[j].z;
+						float reach = radii[i] + radii[j];
+						if(dx * dx + dy * dy + dz * dz < reach * reach && !ReferenceEquals(roots[i], roots[j])){
+							now.Add((colliders[i], colliders[j]));
+						}
 					}
 				}
 			}
@@ -150,9 +171,10 @@ namespace UnityEngine {
 					Send(pair, "OnTriggerEnter");
 				}
 			}
+			HashSet<Collider> on = new HashSet<Collider>(colliders);
 			foreach((Collider, Collider) pair in contacts){
 				// A collider that was switched off or whose object left the world sends no exit.
-				if(!now.Contains(pair) && colliders.Contains(pair.Item1) && colliders.Contains(pair.Item2)){
+				if(!now.Contains(pair) && on.Contains(pair.Item1) && on.Contains(pair.Item2)){
 					Send(pair, "OnTriggerExit");
 				}
 			}
