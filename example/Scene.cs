@@ -131,7 +131,7 @@ public static class Scene {
 		poolHolder.SetActive(false);
 		Set(sim, "dinoPoolHolder", poolHolder.transform);
 		Set(sim, "enemyDinosaurList", new SimManager.Dinosaurs[]{
-			Pool(Animal("Boar", "Enemy", EnemyBehaviorController.EnemyType.Aggressive, 0, 20, 200), 4, 1, 2),
+			Pool(Animal("Boar", "Enemy", EnemyBehaviorController.EnemyType.Aggressive, 0, 40, 200), 4, 1, 2),
 			Pool(Animal("Rabbit", "Snack", EnemyBehaviorController.EnemyType.Evasive, 1, 5, 100), 4, 1, 3),
 			Pool(Animal("Deer", "Enemy", EnemyBehaviorController.EnemyType.Evasive, 2, 15, 150), 3, 1, 2)});
 		GameObject fish = Make("Fish", prefabs, 0, 0);
@@ -144,7 +144,7 @@ public static class Scene {
 		Set(sim, "snackFishList", new SimManager.Dinosaurs[]{
 			Pool(fish, 4, 1, 1),
 			Pool(Animal("Tortoise", "Enemy", EnemyBehaviorController.EnemyType.Lethargic, 1, 30, 150), 2, 1, 1)});
-		GameObject pig = Animal("Pig", "Enemy", EnemyBehaviorController.EnemyType.Evasive, 0, 10, 100);
+		GameObject pig = Animal("Pig", "Enemy", EnemyBehaviorController.EnemyType.Evasive, 0, 5, 100);
 		pig.GetComponent<EnemyBehaviorController>().isBarnAnimal = true;
 		Set(sim, "barnAnimal", Pool(pig, 3, 1, 2));
 		Set(sim, "dinosaurInformationArray", new SimManager.DinoInfo[]{
