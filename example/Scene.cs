@@ -389,7 +389,9 @@ public static class Scene {
 			return go.transform;
 		}
 		if(type == typeof(SkillButton)){
-			go.AddComponent<UISprite>().spriteName = "cooldown";
+			UISprite cooldown = go.AddComponent<UISprite>();
+			cooldown.spriteName = "cooldown";
+			cooldown.fillAmount = 0f;
 		}
 		if(type == typeof(HUDText)){
 			go.AddComponent<UIFollowTarget>();

@@ -39,9 +39,9 @@ public class MateBehaviorController : MonoBehaviour {
 	private void Update(){
 		Transform target = SimManager.instance.curTarget;
 		if(isSleeping){
-			followBehavior.SetTarget(null, 0f);
+			followBehavior.SetTarget(null, 0f, false);
 		}else if(treatToEat != null){
-			followBehavior.SetTarget(treatToEat.transform, 1.5f);
+			followBehavior.SetTarget(treatToEat.transform, 1.5f, false);
 			if(followBehavior.IsNearTarget()){
 				// The first to reach the treat eats it; the others see it gone.
 				Destroy(treatToEat);
@@ -50,7 +50,7 @@ public class MateBehaviorController : MonoBehaviour {
 				audio.PlayOneShot(eatSoundClip);
 			}
 		}else if(isFighting && target != null){
-			followBehavior.SetTarget(target, 2.5f);
+			followBehavior.SetTarget(target, 2.5f, true);
 			if(followBehavior.IsNearTarget() && canBite){
 				canBite = false;
 				Invoke("CanBiteAgain", 1f);
@@ -60,11 +60,11 @@ public class MateBehaviorController : MonoBehaviour {
 				}
 			}
 		}else if(isBonded && (isInDen || isHome)){
-			followBehavior.SetTarget(SimManager.instance.GetDenCenter(), 2f);
+			followBehavior.SetTarget(SimManager.instance.GetDenCenter(), 2f, false);
 		}else if(isBonded && isFollowing){
-			followBehavior.SetTarget(SimManager.instance.curPlayer.transform, 3f);
+			followBehavior.SetTarget(SimManager.instance.curPlayer.transform, 3f, false);
 		}else{
-			followBehavior.SetTarget(null, 0f);
+			followBehavior.SetTarget(null, 0f, false);
 		}
 	}
 	

@@ -2,7 +2,7 @@ using UnityEngine;
 
 /// <summary>
 /// The walking of a mate or foal after the target that MateBehaviorController gives it: it walks
-/// near and runs far, and stops within the stop distance.
+/// near and runs far or when chasing, and stops within the stop distance.
 /// </summary>
 public class MateFollowBehavior : MonoBehaviour {
 	
@@ -13,11 +13,13 @@ public class MateFollowBehavior : MonoBehaviour {
 	[SerializeField] private float runSpeed = 14f;
 	private Transform target;
 	private float stopDistance = 3f;
+	private bool isChasing = false;
 	private bool isMoving = false;
 	
-	public void SetTarget(Transform newTarget, float newStopDistance){
+	public void SetTarget(Transform newTarget, float newStopDistance, bool chase){
 		target = newTarget;
 		stopDistance = newStopDistance;
+		isChasing = chase;
 	}
 	
 	public bool IsNearTarget(){
@@ -42,7 +44,7 @@ public class MateFollowBehavior : MonoBehaviour {
 		float distance = toTarget.magnitude;
 		if(distance > stopDistance){
 			// Runs when more than 8 units away, so it keeps up with a running player.
-			bool run = distance > 8f;
+			bool run = isChasing || distance > 8f;
 			transform.position += toTarget.normalized * Mathf.Clamp((run ? runSpeed : walkSpeed)*Time.deltaTime, 0f, distance - stopDistance);
 			transform.eulerAngles = new Vector3(0, Mathf.Atan2(toTarget.x, toTarget.z)*Mathf.Rad2Deg, 0);
 			GetComponent<Animation>().CrossFade(run ? runClipName : walkClipName, 0.3f);
