@@ -87,7 +87,8 @@ public static class Commands {
 					values.Add(((UISlider)c).sliderValue.ToString("0.00", CultureInfo.InvariantCulture));
 				}else if(c is UISprite && ((UISprite)c).enabled){
 					UISprite sprite = (UISprite)c;
-					values.Add(sprite.spriteName + (sprite.fillAmount < 1f ? sprite.fillAmount.ToString(" 'fill' 0.00", CultureInfo.InvariantCulture) : ""));
+					values.Add(sprite.spriteName + (sprite.fillAmount < 1f ? sprite.fillAmount.ToString(" 'fill' 0.00", CultureInfo.InvariantCulture) : "")
+						+ (go.transform.localPosition.magnitude > 0f ? " at " + go.transform.localPosition : ""));
 				}else if(c is HUDText){
 					values.AddRange(((HUDText)c).entries.Where(e => e.until > Time.time).Select(e => e.text));
 				}

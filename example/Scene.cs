@@ -29,7 +29,7 @@ public static class Scene {
 	};
 	private static readonly string hidden = "hudPanel statsPanel mapPanel infoPanel denPanel settingsPanel altAnimalColorsPanel resetPromptPanel "
 		+ "info_survivalPanel info_dinoInfoPanel info_controlsPanel targetPanel drinkButton bondButton denActions eatButton animalFactPanel "
-		+ "instructionsPanels[0] instructionsPanels[1] instructionsPanels[2]";
+		+ "instructionsPanels[0] instructionsPanels[1] instructionsPanels[2] animalSelectLocks[0]";
 	// What the screen shows on a button or panel that has no widget of its own.
 	private static readonly string[] captions = {
 		"drinkButton=Drink", "bondButton=Bond", "eatButton=Eat", "resetPromptPanel=Reset all progress?", "denPanel=Family",
@@ -233,6 +233,9 @@ public static class Scene {
 		foreach(UISprite chestSprite in (UISprite[])Get(sim, "treasureChestSprites")){
 			chestSprite.spriteName = "chest";
 			chestSprite.enabled = false;
+		}
+		foreach(string icon in new string[]{"map_PlayerIconTransform=playerIcon", "map_MateIconTransform=mateIcon", "highlightTransform=highlight"}){
+			Find(icon.Split('=')[0]).AddComponent<UISprite>().spriteName = icon.Split('=')[1];
 		}
 		GameObject[] selectLocks = (GameObject[])Get(sim, "animalSelectLocks");
 		for(int i = 0; i < selectLocks.Length; ++i){

@@ -1808,8 +1808,8 @@ public class SimManager : MonoBehaviour {
 		stats_dinosDefeatedLabel.text = PlayerPrefs.GetInt("DinosDefeated").ToString();
 		stats_dinosEatenLabel.text = PlayerPrefs.GetInt("DinosEaten").ToString();
 		
-		// Counts from 1, adds one per bonded mate, then 2 if only the first foal exists or 1 if
-		// the second does.
+		// Counts from 1, adds one per bonded mate, then 2 if both foals exist or 1 if only the
+		// first does.
 		int eggsMated = 1;
 		foreach(GameObject g in mateAnimals)
 		{
@@ -1821,11 +1821,11 @@ public class SimManager : MonoBehaviour {
 		}
 		if(hasPup2)
 		{
-			eggsMated ++;
+			eggsMated += 2;
 		}
 		else if(hasPup1)
 		{
-			eggsMated += 2;
+			eggsMated ++;
 		}
 		stats_eggsEatenLabel.text = eggsMated.ToString();
 		// Out of 8, matching the eight chest flags and animal facts.
