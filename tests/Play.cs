@@ -32,6 +32,10 @@ public static class Play {
 		return Scene.Get(target, name);
 	}
 
+	public static void SetField(object target, string name, object value){
+		target.GetType().GetField(name, System.Reflection.BindingFlags.Instance | System.Reflection.BindingFlags.NonPublic).SetValue(target, value);
+	}
+
 	/// <summary>Puts the player at a place, facing along +z: the walk there is the walking job's.</summary>
 	public static void PlaceAt(float x, float z, float heading = 0f){
 		Player.transform.position = new Vector3(x, 0, z);
