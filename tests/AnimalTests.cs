@@ -1,23 +1,12 @@
-using System.IO;
 using UnityEngine;
 using Xunit;
 
 /// <summary>The jobs with the world's animals and objects. Seed 9 puts a boar at the north spawn point,
 /// pigs in the barn, rabbits at the south-east spawn point and a tortoise in the river.</summary>
 public class AnimalTests {
-	private static string Level10(){
-		string prefs = Play.NewPrefs();
-		File.WriteAllText(prefs, "curLevel=10\n");
-		return prefs;
-	}
-
-	private static string Last(string screen){
-		return screen.Substring(screen.LastIndexOf("=="));
-	}
-
 	[Fact]
 	public void BiteHurtsTheAnimalInTheMouthAndFillsTheStackFromLevelTen(){
-		Play.Start("wait 1", Level10(), 9);
+		Play.Start("wait 1", Play.Saved("curLevel=10\n"), 9);
 		Play.Face(Play.Animal("Boar"));
 		string screen = Play.Run("press H\nwait 0.1\nshow");
 		Assert.Contains("Boar(Clone) [Enemy] (0.9, 0.0, 26.3) health 94%", screen);
@@ -61,7 +50,7 @@ public class AnimalTests {
 		screen += Play.Run("wait 1.4\npress K\nshow");
 		Assert.Contains("clip roar", screen);
 		Assert.Contains("roarCooldownSprite: cooldown fill 0.2", screen);
-		Assert.DoesNotContain("roarSoundClip", Last(screen));
+		Assert.DoesNotContain("roarSoundClip", Play.Last(screen));
 		Assert.Equal(boarAt, boar.transform.position);
 		Assert.True(Vector3.Distance(pig.transform.position, Play.Player.transform.position) > Vector3.Distance(pigAt, Play.Player.transform.position) + 5f);
 		Play.Run("wait 1");
@@ -75,8 +64,8 @@ public class AnimalTests {
 		string screen = Play.Run("click Attack3\nwait 0.1\nshow\nwait 2\nclick Attack3\nwait 0.1\nshow");
 		Assert.Contains("health 85%", screen);
 		Assert.Contains("attack3SoundClip", screen);
-		Assert.DoesNotContain("attack3SoundClip", Last(screen));
-		Assert.Contains("attack3CooldownSprite: cooldown fill 0.7", Last(screen));
+		Assert.DoesNotContain("attack3SoundClip", Play.Last(screen));
+		Assert.Contains("attack3CooldownSprite: cooldown fill 0.7", Play.Last(screen));
 		Assert.Contains("attack3SoundClip", Play.Run("wait 6\nclick Attack3\nshow"));
 	}
 
@@ -84,11 +73,11 @@ public class AnimalTests {
 	public void EatingEggCropGrassAndABodyGivesTheirRewards(){
 		string screen = Play.Start("hold W 1\nshow\nhold S 1\nshow", null, 9);
 		Assert.Contains("eatButton: Eat", screen);
-		Assert.DoesNotContain("eatButton", Last(screen));
+		Assert.DoesNotContain("eatButton", Play.Last(screen));
 		screen = Play.Run("hold W 1\nclick StartEating\nwait 1\nshow\nwait 1.1\nshow");
 		Assert.Contains("eatSlider: 0.5", screen);
-		Assert.Contains("experienceLabel: 150/1,000", Last(screen));
-		Assert.DoesNotContain("egg [Egg]", Last(screen));
+		Assert.Contains("experienceLabel: 150/1,000", Play.Last(screen));
+		Assert.DoesNotContain("egg [Egg]", Play.Last(screen));
 		Assert.Contains("treatCountLabels[0]: 1x", Play.Run("click EnteredDen\nwait 0.1\nshow"));
 		Play.PlaceAt(3, 3);
 		screen = Play.Run("click StartEating\nwait 2.1\nshow");
@@ -103,8 +92,8 @@ public class AnimalTests {
 		Play.PlaceAt(-9.7f, 26.4f);
 		screen = Play.Run("click Attack3\nwait 0.2\nshow\nclick StartEating\nwait 2.1\nshow");
 		Assert.Contains("Pig(Clone) [Enemy] (-9.7, 0.0, 29.4) dead", screen);
-		Assert.Contains("experienceLabel: 650/1,000", Last(screen));
-		Assert.DoesNotContain("(-9.7, 0.0, 29.4)", Last(screen));
+		Assert.Contains("experienceLabel: 650/1,000", Play.Last(screen));
+		Assert.DoesNotContain("(-9.7, 0.0, 29.4)", Play.Last(screen));
 	}
 
 	[Fact]
@@ -147,9 +136,9 @@ public class AnimalTests {
 		Assert.Contains("clip death alive False", screen);
 		Assert.Contains("deathSoundClip", screen);
 		Assert.Contains("flashSpriteTween: ", screen);
-		Assert.Contains("player: (0.0, 0.0, 0.0) heading 0 clip idle", Last(screen));
-		Assert.Contains("healthSlider: 1.00", Last(screen));
-		Assert.Contains("alive True", Last(screen));
+		Assert.Contains("player: (0.0, 0.0, 0.0) heading 0 clip idle", Play.Last(screen));
+		Assert.Contains("healthSlider: 1.00", Play.Last(screen));
+		Assert.Contains("alive True", Play.Last(screen));
 	}
 
 	[Fact]
@@ -160,7 +149,7 @@ public class AnimalTests {
 		string screen = Play.Run("wait 0.1\nshow\nclick OpenChest0\nshow");
 		Assert.Contains("announcementLabel: You found a chest!", screen);
 		Assert.DoesNotContain("chest1(Clone)", screen);
-		Assert.Contains("animalFactPanelTitle: Fact #1", Last(screen));
+		Assert.Contains("animalFactPanelTitle: Fact #1", Play.Last(screen));
 		screen = Play.Start("wait 1\nclick ToggleHUDPanel\nclick OpenChest1\nshow", prefs);
 		Assert.DoesNotContain("chest1(Clone)", screen);
 		Assert.Contains("chest2(Clone)", screen);

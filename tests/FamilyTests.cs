@@ -1,15 +1,8 @@
-using System.IO;
 using UnityEngine;
 using Xunit;
 
 /// <summary>The mates' and foals' jobs. Seed 1 puts the first mate at the north spawn point (0, 25).</summary>
 public class FamilyTests {
-	private static string Saved(string prefs){
-		string path = Play.NewPrefs();
-		File.WriteAllText(path, "SeenInstructions=1\n" + prefs);
-		return path;
-	}
-
 	private static GameObject Mate(int i){
 		return ((GameObject[])Play.Field(Play.Sim, "mateAnimals"))[i];
 	}
@@ -39,7 +32,7 @@ public class FamilyTests {
 
 	[Fact]
 	public void TheFamilyGoesHomeFollowsHowlsIsLovedAndSleeps(){
-		Play.Start("wait 1\nclick SetFamilyHome\nwait 5", Saved("HasMate0=1\n"));
+		Play.Start("wait 1\nclick SetFamilyHome\nwait 5", Play.Saved("SeenInstructions=1\nHasMate0=1\n"));
 		Assert.True(Vector3.Distance(Mate(0).transform.position, new Vector3(0, 0, -10)) <= 2.1f);
 		Play.Run("click SetFamilyFollow\nwait 5");
 		Assert.Equal(3f, FromPlayer(Mate(0)), 1);
@@ -59,7 +52,7 @@ public class FamilyTests {
 
 	[Fact]
 	public void FoalsAreBornInTheDenAndComeBackAfterARestart(){
-		string prefs = Saved("HasMate0=1\nDenFound=1\ncurLevel=20\n");
+		string prefs = Play.Saved("SeenInstructions=1\nHasMate0=1\nDenFound=1\ncurLevel=20\n");
 		string screen = Play.Start("wait 1\nclick BreedPup1\nclick BreedPup2\nshow", prefs);
 		Assert.Contains("announcementLabel: You had a foal!", screen);
 		Assert.Contains("pup1Prefab(Clone) [Untagged] (0.0, 0.0, -10.0)", screen);
@@ -76,7 +69,7 @@ public class FamilyTests {
 
 	[Fact]
 	public void ATreatIsEatenByTheMatesAndRefusedWithoutOne(){
-		string screen = Play.Start("wait 1\nclick FeedTreat1\nshow", Saved("HasMate0=1\nTreatCount0=1\n"));
+		string screen = Play.Start("wait 1\nclick FeedTreat1\nshow", Play.Saved("SeenInstructions=1\nHasMate0=1\nTreatCount0=1\n"));
 		Assert.Contains("treat1(Clone) [Treat] (0.0, 0.0, 2.0)", screen);
 		Assert.Contains("treatSpawnSound", screen);
 		Assert.Contains("experienceLabel: 100/1,000", screen);
@@ -89,7 +82,7 @@ public class FamilyTests {
 
 	[Fact]
 	public void FollowingMatesFightTheAnimalThePlayerHitsUntilItDies(){
-		Play.Start("wait 1", Saved("HasMate0=1\n"), 9);
+		Play.Start("wait 1", Play.Saved("SeenInstructions=1\nHasMate0=1\n"), 9);
 		GameObject pig = Play.Animal("Pig");
 		Play.Face(pig);
 		Play.Run("press H\nwait 0.1");

@@ -4,23 +4,13 @@ using Xunit;
 
 /// <summary>The game's jobs (SimManager's menus, saving, the den and the world), each from the start's commands.</summary>
 public class GameTests {
-	private static string Saved(string prefs){
-		string path = Play.NewPrefs();
-		File.WriteAllText(path, prefs);
-		return path;
-	}
-
-	private static string Last(string screen){
-		return screen.Substring(screen.LastIndexOf("=="));
-	}
-
 	[Fact]
 	public void ProgressIsSavedAndTheFirstStartShowsTheInstructions(){
 		string prefs = Play.NewPrefs();
 		string screen = Play.Start("show\nclick NextInstruction\nshow\nclick NextInstruction\nclick NextInstruction\nshow", prefs);
 		Assert.Contains("instructionsPanels[0]: Walk", screen);
 		Assert.Contains("instructionsPanels[1]: Bite", screen);
-		Assert.DoesNotContain("instructionsPanels", Last(screen));
+		Assert.DoesNotContain("instructionsPanels", Play.Last(screen));
 		Play.Run("hold W 1\nclick StartEating\nwait 2.1\nclick SetDualJoysticks\nclick TurnBloodOn\nclick SetColor4");
 		Play.PlaceAt(0, -8);
 		screen = Play.Start("wait 0.1\nshow", prefs);
@@ -35,7 +25,7 @@ public class GameTests {
 
 	[Fact]
 	public void TheStatsPanelShowsStatsCountsChestsAndTheFamily(){
-		string prefs = Saved("SeenInstructions=1\nHasMate0=1\nHasPup1=1\nDinosDefeated=3\nDinosEaten=2\nBonesFound=1\nFossil4=1\n");
+		string prefs = Play.Saved("SeenInstructions=1\nHasMate0=1\nHasPup1=1\nDinosDefeated=3\nDinosEaten=2\nBonesFound=1\nFossil4=1\n");
 		string screen = Play.Start("wait 1\nclick ToggleHUDPanel\nshow", prefs);
 		foreach(string line in new string[]{"stats_levelLabel: 1", "stats_healthLabel: 100/100", "stats_hungerLabel: 50%", "stats_thirstLabel: 50%",
 			"stats_energyLabel: 100%", "stats_experienceLabel: 0/1,000", "stats_attackLabel: 2", "stats_dinosDefeatedLabel: 3",
@@ -65,19 +55,19 @@ public class GameTests {
 	public void TheInfoPanelShowsItsPagesAndAnimalsWrapBothWays(){
 		string screen = Play.Start("click ToggleHUDPanel\nclick ShowInfoPanel\nclick ShowSurvivalPanel\nshow\nclick ShowControlsPanel\nshow");
 		Assert.Contains("info_survivalPanel: Keep hunger", screen);
-		Assert.Contains("info_controlsPanel: W/S walk", Last(screen));
-		Assert.DoesNotContain("info_survivalPanel", Last(screen));
+		Assert.Contains("info_controlsPanel: W/S walk", Play.Last(screen));
+		Assert.DoesNotContain("info_survivalPanel", Play.Last(screen));
 		screen = Play.Run("click ShowDinoInfoPanel\nshow\nclick LastDinosaurInfo\nshow\nclick NextDinosaurInfo\nclick NextDinosaurInfo\nshow");
 		Assert.Contains("info_DinoNameLabel: BOAR", screen);
 		Assert.Contains("info_DinoPictureSprite: boarInfo", screen);
 		Assert.Contains("info_AggressionSlider: 0.90", screen);
 		Assert.Contains("info_DinoNameLabel: PIG", screen);
-		Assert.Contains("info_DinoNameLabel: RABBIT", Last(screen));
+		Assert.Contains("info_DinoNameLabel: RABBIT", Play.Last(screen));
 	}
 
 	[Fact]
 	public void ColoursUnlockByLevelAndFamilyAndAreSaved(){
-		string prefs = Saved("SeenInstructions=1\ncurLevel=10\nHasMate1=1\n");
+		string prefs = Play.Saved("SeenInstructions=1\ncurLevel=10\nHasMate1=1\n");
 		string screen = Play.Start("click ToggleHUDPanel\nclick ShowColorsPanel\nclick SelectHorse3\nclick SetColor8\nclick SetManeColor2\nshow", prefs);
 		Assert.Contains("colorUnlockables[3].itemLabel: Colour 4", screen);
 		Assert.Contains("colorUnlockables[4].itemLabel: LVL 15", screen);
@@ -97,7 +87,7 @@ public class GameTests {
 		string prefs = Play.NewPrefs();
 		string screen = Play.Start("click ToggleHUDPanel\nclick ShowSettingsPanel\nshow\nclick VolumeDown\nclick VolumeDown\nshow", prefs);
 		Assert.Contains("volumeSprites[9]: Slot2Filled", screen);
-		Assert.Contains("volumeSprites[8]: Slot 2", Last(screen));
+		Assert.Contains("volumeSprites[8]: Slot 2", Play.Last(screen));
 		Assert.Equal(0.8f, AudioListener.volume, 3);
 		Play.Run("click TurnShadowsOn\nclick TurnBloodOn\nclick SetQualityHigh");
 		Assert.Equal(200f, Camera.main.farClipPlane);
@@ -115,10 +105,10 @@ public class GameTests {
 
 	[Fact]
 	public void ResetWipesAllProgressAfterTheyAreAskedOrKeepsItWhenCancelled(){
-		string prefs = Saved("SeenInstructions=1\ncurLevel=5\nHasMate0=1\nDenFound=1\n");
+		string prefs = Play.Saved("SeenInstructions=1\ncurLevel=5\nHasMate0=1\nDenFound=1\n");
 		string screen = Play.Start("wait 0.1\nclick PromptForReset\nshow\nclick CancelReset\nshow", prefs);
 		Assert.Contains("resetPromptPanel: Reset all progress?", screen);
-		Assert.DoesNotContain("resetPromptPanel", Last(screen));
+		Assert.DoesNotContain("resetPromptPanel", Play.Last(screen));
 		screen = Play.Run("click PromptForReset\nclick ResetData\nwait 4.6\nshow");
 		Assert.Contains("experienceLabel: 0/1,000", screen);
 		Assert.Contains("player: (0.0, 0.0, 0.0)", screen);
@@ -148,8 +138,8 @@ public class GameTests {
 	public void TimeOfDayFadesToNightAndBackAndMayBringRain(){
 		string screen = Play.Start("show\nclick ToggleTimeOfDay\nshow\nwait 12.1", null, 12);
 		Assert.Contains("day, no rain", screen);
-		Assert.Contains("night, rain", Last(screen));
-		Assert.Contains("rain", Last(screen).Substring(Last(screen).IndexOf("sounds:")));
+		Assert.Contains("night, rain", Play.Last(screen));
+		Assert.Contains("rain", Play.Last(screen).Substring(Play.Last(screen).IndexOf("sounds:")));
 		Assert.False(((Light)Play.Field(Play.Sim, "gameDirLight")).enabled);
 		Assert.Equal(0.2f, RenderSettings.ambientLight.r, 1);
 		Assert.Contains("day, no rain", Play.Run("click ToggleTimeOfDay\nwait 12.1\nshow"));
@@ -161,8 +151,8 @@ public class GameTests {
 		string screen = Play.Start("click ShowLockedAttack2\nwait 1\nshow\nclick UnlockAttack2\nclick UnlockAttack3\nshow");
 		Assert.Contains("lockedAttack2Panel: Unlocks at level 10 (alpha 0.6", screen);
 		Assert.Contains("lockedAttack2Button: lock", screen);
-		Assert.DoesNotContain("lockedAttack2Button", Last(screen));
-		Assert.DoesNotContain("lockedAttack3Button", Last(screen));
+		Assert.DoesNotContain("lockedAttack2Button", Play.Last(screen));
+		Assert.DoesNotContain("lockedAttack3Button", Play.Last(screen));
 		Assert.Contains("lockedAttack3Panel: Unlocks", Play.Run("click ShowLockedAttack3\nwait 0.1\nshow"));
 	}
 

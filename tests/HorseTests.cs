@@ -1,4 +1,3 @@
-using System.IO;
 using UnityEngine;
 using Xunit;
 
@@ -31,8 +30,7 @@ public class HorseTests {
 
 	[Fact]
 	public void FreeCameraMovesRelativeToTheCameraUntilLocked(){
-		string prefs = Play.NewPrefs();
-		File.WriteAllText(prefs, "CameraStyle=1\n");
+		string prefs = Play.Saved("CameraStyle=1\n");
 		string screen = Play.Start("stick full 40 0\nwait 1\nshow", prefs);
 		Assert.Contains("player: (3.9, 0.0, 0.0) heading 90", screen);
 		screen = Play.Run("click LockCamera\nstick full 0 40\nwait 1\nshow");
@@ -75,8 +73,7 @@ public class HorseTests {
 
 	[Fact]
 	public void LevelUpRaisesStatsAndUnlocksTheKickAtTen(){
-		string prefs = Play.NewPrefs();
-		File.WriteAllText(prefs, "curLevel=9\ncurExperience=4900\n");
+		string prefs = Play.Saved("curLevel=9\ncurExperience=4900\n");
 		// Eating the egg in front gives 150 EXP: over the 5,000 that level 9 needs.
 		string screen = Play.Start("show\nhold W 1\nclick StartEating\nwait 2.1\nshow", prefs);
 		Assert.Contains("lockedAttack2Button", screen.Substring(0, screen.IndexOf("player:")));

@@ -11,6 +11,18 @@ public static class Play {
 		return Path.Combine(Path.GetTempPath(), "horse-" + Guid.NewGuid().ToString("N") + ".prefs");
 	}
 
+	/// <summary>A fresh prefs file that holds these saved lines.</summary>
+	public static string Saved(string prefs){
+		string path = NewPrefs();
+		File.WriteAllText(path, prefs);
+		return path;
+	}
+
+	/// <summary>The last screen of a run's output.</summary>
+	public static string Last(string screen){
+		return screen.Substring(screen.LastIndexOf("=="));
+	}
+
 	/// <summary>Starts the game on a prefs file (a fresh one unless given) and runs the commands.</summary>
 	public static string Start(string commands = "", string prefs = null, int seed = 1){
 		Commands.Load(seed, prefs ?? NewPrefs());

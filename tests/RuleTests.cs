@@ -1,18 +1,11 @@
-using System.IO;
 using UnityEngine;
 using Xunit;
 
 /// <summary>The rules that the jobs rest on, where a fault would show.</summary>
 public class RuleTests {
-	private static string Saved(string prefs){
-		string path = Play.NewPrefs();
-		File.WriteAllText(path, "SeenInstructions=1\n" + prefs);
-		return path;
-	}
-
 	[Fact]
 	public void ExperienceCarriesOverOneLevelAtATimeUpToTheCaps(){
-		Play.Start("", Saved("HasMate0=1\nmateCurrentLevel0=50\n"));
+		Play.Start("", Play.Saved("SeenInstructions=1\nHasMate0=1\nmateCurrentLevel0=50\n"));
 		Play.Sim.GainExperience(1234567);
 		string screen = Play.Run("click ToggleHUDPanel\nshow");
 		Assert.Contains("experienceLabel: 1,233,567/1,500", screen);
@@ -20,10 +13,10 @@ public class RuleTests {
 		Assert.Contains("mateHappinessSlider[0]: 1.00", screen);
 		Assert.Contains("mate_levelLabel[0]: 50", screen);
 		Assert.Contains("mate_levelLabel[1]: 1", screen);
-		Play.Start("", Saved("curLevel=100\n"));
+		Play.Start("", Play.Saved("SeenInstructions=1\ncurLevel=100\n"));
 		Play.Sim.GainExperience(60000);
 		Assert.Contains("experienceLabel: 50,500/50,500", Play.Run("show"));
-		Play.Start("", Saved("HasMate2=1\n"));
+		Play.Start("", Play.Saved("SeenInstructions=1\nHasMate2=1\n"));
 		Play.Sim.GainExperience(999);
 		Assert.Contains("experienceLabel: 999/1,000", Play.Run("show"));
 		Play.Sim.GainExperience(1);
@@ -93,7 +86,7 @@ public class RuleTests {
 
 	[Fact]
 	public void AKickKillsAtOnceOnlyWithAFullStackAndAnAnimalThatAllowsIt(){
-		Play.Start("wait 1", Saved("curLevel=10\n"), 9);
+		Play.Start("wait 1", Play.Saved("SeenInstructions=1\ncurLevel=10\n"), 9);
 		GameObject boar = Play.Animal("Boar");
 		EnemyAggressiveScript script = boar.GetComponent<EnemyAggressiveScript>();
 		Play.SetField(Play.Player, "stackCount", 9);
