@@ -20,6 +20,8 @@ public class MateBehaviorController : MonoBehaviour {
 	[SerializeField] private AudioClip howlSoundClip;
 	[SerializeField] private AudioClip loveSoundClip;
 	[SerializeField] private AudioClip eatSoundClip;
+	[SerializeField] private AudioClip sleepSoundClip;
+	[SerializeField] private AudioClip wakeSoundClip;
 	private MateFollowBehavior followBehavior;
 	private bool isInDen = false;
 	private bool isHome = false;
@@ -128,10 +130,12 @@ public class MateBehaviorController : MonoBehaviour {
 	public void GoToSleep(){
 		isSleeping = true;
 		GetComponent<Animation>().CrossFade(sleepClipName, 0.5f);
+		audio.PlayOneShot(sleepSoundClip);
 	}
 	public void WakeUp(){
 		isSleeping = false;
 		GetComponent<Animation>().CrossFade(idleClipName, 3f);
+		audio.PlayOneShot(wakeSoundClip);
 	}
 	
 	/// <summary>An unbonded mate again, resting where it is put.</summary>

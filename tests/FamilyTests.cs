@@ -46,7 +46,9 @@ public class FamilyTests {
 		Assert.Contains("clip sleep alive False", screen);
 		Assert.Contains("flashSpriteTween", screen);
 		Assert.Contains("night, ", screen);
-		Assert.Contains("clip idle", screen.Substring(screen.LastIndexOf("==")));
+		Assert.Contains("sleepSoundClip", screen);
+		Assert.Contains("wakeSoundClip", Play.Last(screen));
+		Assert.Contains("clip idle", Play.Last(screen));
 		Assert.Equal("idle", Mate(0).GetComponent<Animation>().clip);
 	}
 
