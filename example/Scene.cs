@@ -41,7 +41,7 @@ public static class Scene {
 	private static readonly Dictionary<string, int> lengths = new Dictionary<string, int>{
 		{"volumeSprites", 10}, {"treasureChestSprites", 8}, {"animalSelectLocks", 6}, {"animalPreviewSprites", 6},
 		{"horseMaterials", 6}, {"horseManeMaterials", 6}, {"altAnimalColors", 8}, {"altAnimalManeColors", 4},
-		{"attack2SoundClips", 2}, {"dualJoysticks", 2},
+		{"attack2SoundClips", 2},
 	};
 
 	public static SimManager Build(){
