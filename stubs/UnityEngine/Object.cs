@@ -197,12 +197,6 @@ namespace UnityEngine {
 		public T GetComponent<T>(){
 			return owner.GetComponent<T>();
 		}
-		public void SendMessage(string methodName){
-			owner.SendMessage(methodName);
-		}
-		public void SendMessage(string methodName, object value){
-			owner.SendMessage(methodName, value);
-		}
 	}
 
 	public class Behaviour : Component {
