@@ -18,7 +18,7 @@ public static class Scene {
 		"targetPanel: targetPicSprite targetNameLabel targetHealthSlider",
 		"outsideActions: attackCooldownSprite attack2CooldownSprite attack3CooldownSprite roarCooldownSprite drinkCooldownSprite lockedAttack outsideActionButtonsPanel",
 		"denActions: family treatCountLabels treatCooldownSprite",
-		"hudPanel: statsPanel mapPanel infoPanel denPanel settingsPanel altAnimalColorsPanel resetPromptPanel",
+		"hudPanel: statsPanel mapPanel infoPanel denPanel settingsPanel altAnimalColorsPanel",
 		"statsPanel: stats_ treasureChestSprites mate pup",
 		"mapPanel: map_ denMapIcon",
 		"infoPanel: info_survivalPanel info_dinoInfoPanel info_controlsPanel",

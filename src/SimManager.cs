@@ -2276,6 +2276,14 @@ public class SimManager : MonoBehaviour {
 		denIsDiscovered = false;
 		denMapIcon.spriteName = "hiddenObject";
 		
+		//Treats and Chests
+		for(int i = 0; i < treatCounts.Length; ++i)
+		{
+			treatCounts[i] = 0;
+			treatCountLabels[i].text = treatCounts[i].ToString()+"x";
+		}
+		chestsFound = new bool[chestsFound.Length];
+		
 		//Colors
 		SetColor1();
 		SetManeColor1();
@@ -3077,7 +3085,7 @@ public class SimManager : MonoBehaviour {
 	}
 	void EndInstructions()
 	{
-		NGUITools.SetActive(instructionsPanels[instructionsPanels.Length-1],false);
+		NGUITools.SetActive(instructionsPanels[instructionIndex],false);
 		instructionMode = false;
 		instructionIndex = 0;
 	}

@@ -7,7 +7,7 @@ public class GameTests {
 	[Fact]
 	public void ProgressIsSavedAndTheFirstStartShowsTheInstructions(){
 		string prefs = Play.NewPrefs();
-		string screen = Play.Start("show\nclick NextInstruction\nshow\nclick NextInstruction\nclick NextInstruction\nshow", prefs);
+		string screen = Play.Start("show\nclick NextInstruction\nshow\nclick EndInstructions\nshow", prefs);
 		Assert.Contains("instructionsPanels[0]: Walk", screen);
 		Assert.Contains("instructionsPanels[1]: Bite", screen);
 		Assert.DoesNotContain("instructionsPanels", Play.Last(screen));
@@ -105,14 +105,16 @@ public class GameTests {
 
 	[Fact]
 	public void ResetWipesAllProgressAfterTheyAreAskedOrKeepsItWhenCancelled(){
-		string prefs = Play.Saved("SeenInstructions=1\ncurLevel=5\nHasMate0=1\nDenFound=1\n");
-		string screen = Play.Start("wait 0.1\nclick PromptForReset\nshow\nclick CancelReset\nshow", prefs);
+		string prefs = Play.Saved("SeenInstructions=1\ncurLevel=5\nHasMate0=1\nDenFound=1\nTreatCount0=1\nFossil4=1\n");
+		string screen = Play.Start("wait 1\nclick ToggleHUDPanel\nclick ShowSettingsPanel\nclick PromptForReset\nshow\nclick CancelReset\nshow", prefs);
 		Assert.Contains("resetPromptPanel: Reset all progress?", screen);
 		Assert.DoesNotContain("resetPromptPanel", Play.Last(screen));
 		screen = Play.Run("click PromptForReset\nclick ResetData\nwait 4.6\nshow");
 		Assert.Contains("experienceLabel: 0/1,000", screen);
 		Assert.Contains("player: (0.0, 0.0, 0.0)", screen);
 		Assert.False(((GameObject[])Play.Field(Play.Sim, "mateAnimals"))[0].GetComponent<MateBehaviorController>().isBonded);
+		Assert.Equal("0x", ((UILabel[])Play.Field(Play.Sim, "treatCountLabels"))[0].text);
+		Assert.DoesNotContain("treasureChestSprites", Play.Run("click ShowStatsPanel\nshow"));
 		Assert.Contains("instructionsPanels[0]", Play.Start("show", prefs));
 	}
 
