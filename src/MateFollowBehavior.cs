@@ -25,7 +25,8 @@ public class MateFollowBehavior : MonoBehaviour {
 	public bool IsNearTarget(){
 		Vector3 toTarget = target.position - transform.position;
 		toTarget.y = 0;
-		return toTarget.magnitude <= stopDistance + 0.01f;
+		// A chased target has moved on since this mate's last step, so the chase counts a step behind as near.
+		return toTarget.magnitude <= stopDistance + (isChasing ? 0.5f : 0.01f);
 	}
 	
 	/// <summary>A newborn foal starts at the den as family, at level 1.</summary>

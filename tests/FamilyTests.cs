@@ -90,7 +90,7 @@ public class FamilyTests {
 		Play.Run("press H\nwait 0.1");
 		Assert.True(Mate(0).GetComponent<MateBehaviorController>().isFollowing);
 		Assert.Equal(0.6f, pig.GetComponent<EnemyAggressiveScript>().GetCurHealthPercentage(), 2);
-		string screen = Play.Run("wait 8\nshow");
+		string screen = Play.Run("wait 4.5\nshow");
 		Assert.True(pig.GetComponent<EnemyAggressiveScript>().dead);
 		Assert.Contains("experienceLabel: 100/1,000", screen);
 		Play.Run("wait 5");
