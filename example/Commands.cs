@@ -38,6 +38,8 @@ public static class Commands {
 			GameObject button = new MonoBehaviour[]{ sim, sim.curPlayer }.Where(b => Host.FindMethod(b.GetType(), words[1], 0) != null).Select(b => b.gameObject).FirstOrDefault();
 			if(button == null){
 				output.WriteLine("no button " + words[1]);
+			}else if(Scene.buttons.ContainsKey(words[1]) && !Scene.Find(Scene.buttons[words[1]]).activeInHierarchy){
+				output.WriteLine("button " + words[1] + " is hidden");
 			}else{
 				button.SendMessage(words[1]);
 				Host.Step();

@@ -27,6 +27,11 @@ public static class Scene {
 		"altAnimalColorsPanel: colorUnlockables maneColorUnlockables animalSelectLocks animalPreviewSprites highlightTransform",
 		"animalFactPanel: animalFactLabel animalFactPanelTitle",
 	};
+	// The widget that holds the button sending a method, for buttons that the game hides: a hidden one cannot be pressed.
+	public static readonly Dictionary<string, string> buttons = new Dictionary<string, string>{
+		{"StartEating", "eatButton"}, {"StopEating", "eatButton"}, {"Drink", "drinkButton"}, {"MakeBond", "bondButton"},
+		{"BreedPup1", "pup1AvailablePanel"}, {"BreedPup2", "pup2AvailablePanel"}, {"ResetData", "resetPromptPanel"}, {"CancelReset", "resetPromptPanel"},
+	};
 	private static readonly string hidden = "hudPanel statsPanel mapPanel infoPanel denPanel settingsPanel altAnimalColorsPanel resetPromptPanel "
 		+ "info_survivalPanel info_dinoInfoPanel info_controlsPanel targetPanel drinkButton bondButton denActions eatButton animalFactPanel "
 		+ "instructionsPanels[0] instructionsPanels[1] instructionsPanels[2] animalSelectLocks[0]";
@@ -247,7 +252,7 @@ public static class Scene {
 		return sim;
 	}
 
-	private static GameObject Find(string name){
+	public static GameObject Find(string name){
 		return Host.objects.Find(go => go.name == name);
 	}
 

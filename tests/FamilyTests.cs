@@ -55,7 +55,7 @@ public class FamilyTests {
 	[Fact]
 	public void FoalsAreBornInTheDenAndComeBackAfterARestart(){
 		string prefs = Play.Saved("SeenInstructions=1\nHasMate0=1\nDenFound=1\ncurLevel=20\n");
-		string screen = Play.Start("wait 1\nclick BreedPup1\nclick BreedPup2\nshow", prefs);
+		string screen = Play.Start("wait 1\nclick ToggleHUDPanel\nclick BreedPup1\nclick BreedPup2\nshow", prefs);
 		Assert.Contains("announcementLabel: You had a foal!", screen);
 		Assert.Contains("pup1Prefab(Clone) [Untagged] (0.0, 0.0, -10.0)", screen);
 		Assert.Contains("pup2Prefab(Clone) [Untagged] (0.0, 0.0, -10.0)", screen);

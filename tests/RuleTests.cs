@@ -118,4 +118,12 @@ public class RuleTests {
 		barn.minToSpawn = barn.maxToSpawn = barn.amountInPool + 1;
 		Assert.Empty(Play.Sim.GetBarnAnimals());
 	}
+
+	[Fact]
+	public void TheStartPressesOnlyAButtonTheScreenShows(){
+		string screen = Play.Start("click StartEating\nwait 3", Play.Saved("SeenInstructions=1\n"));
+		Assert.Equal("button StartEating is hidden", screen.Trim());
+		screen = Play.Run("hold W 1\nclick StartEating\nwait 2.1\nshow");
+		Assert.Contains("experienceLabel: 150/1,000", screen);
+	}
 }
