@@ -40,6 +40,8 @@ public static class Commands {
 				output.WriteLine("no button " + words[1]);
 			}else if(Scene.buttons.ContainsKey(words[1]) && !Scene.Find(Scene.buttons[words[1]]).activeInHierarchy){
 				output.WriteLine("button " + words[1] + " is hidden");
+			}else if(Scene.locks.ContainsKey(words[1]) && Scene.Find(Scene.locks[words[1]]).activeInHierarchy){
+				output.WriteLine("button " + words[1] + " is locked");
 			}else{
 				button.SendMessage(words[1]);
 				Host.Step();

@@ -32,6 +32,16 @@ public static class Scene {
 		{"StartEating", "eatButton"}, {"StopEating", "eatButton"}, {"Drink", "drinkButton"}, {"MakeBond", "bondButton"},
 		{"BreedPup1", "pup1AvailablePanel"}, {"BreedPup2", "pup2AvailablePanel"}, {"ResetData", "resetPromptPanel"}, {"CancelReset", "resetPromptPanel"},
 	};
+	// The lock drawn over a button: while it shows, it catches the press.
+	public static readonly Dictionary<string, string> locks = new Dictionary<string, string>{
+		{"BreedPup1", "pup1LockedPanel"}, {"BreedPup2", "pup2LockedPanel"}, {"Attack", "lockedAttack2Button"},
+	};
+	// The numbered buttons of the colours panel: method, count, widget, lock ("#" is the index).
+	private static readonly string[] numberedButtons = {
+		"SetColor 8 colorUnlockables[#].itemLabel colorUnlockables[#].lockPanel",
+		"SetManeColor 4 maneColorUnlockables[#].itemLabel maneColorUnlockables[#].lockPanel",
+		"SelectHorse 6 animalPreviewSprites[#] animalSelectLocks[#]",
+	};
 	private static readonly string hidden = "hudPanel statsPanel mapPanel infoPanel denPanel settingsPanel altAnimalColorsPanel resetPromptPanel "
 		+ "info_survivalPanel info_dinoInfoPanel info_controlsPanel targetPanel drinkButton bondButton denActions eatButton animalFactPanel "
 		+ "instructionsPanels[0] instructionsPanels[1] instructionsPanels[2] animalSelectLocks[0]";
@@ -48,6 +58,16 @@ public static class Scene {
 		{"horseMaterials", 6}, {"horseManeMaterials", 6}, {"altAnimalColors", 8}, {"altAnimalManeColors", 4},
 		{"attack2SoundClips", 2},
 	};
+
+	static Scene(){
+		foreach(string row in numberedButtons){
+			string[] words = row.Split(' ');
+			for(int i = 0; i < int.Parse(words[1]); ++i){
+				buttons[words[0] + (i + 1)] = words[2].Replace("#", i.ToString());
+				locks[words[0] + (i + 1)] = words[3].Replace("#", i.ToString());
+			}
+		}
+	}
 
 	public static SimManager Build(){
 		SimManager sim = new GameObject("SimManager").AddComponent<SimManager>();

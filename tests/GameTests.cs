@@ -11,14 +11,14 @@ public class GameTests {
 		Assert.Contains("instructionsPanels[0]: Walk", screen);
 		Assert.Contains("instructionsPanels[1]: Bite", screen);
 		Assert.DoesNotContain("instructionsPanels", Play.Last(screen));
-		Play.Run("hold W 1\nclick StartEating\nwait 2.1\nclick SetDualJoysticks\nclick TurnBloodOn\nclick SetColor4");
+		Play.Run("hold W 1\nclick StartEating\nwait 2.1\nclick SetDualJoysticks\nclick TurnBloodOn\nclick ToggleHUDPanel\nclick ShowColorsPanel\nclick SetColor2");
 		Play.PlaceAt(0, -8);
 		screen = Play.Start("wait 0.1\nshow", prefs);
 		Assert.DoesNotContain("instructionsPanels", screen);
 		Assert.Contains("experienceLabel: 150/1,000", screen);
 		Assert.Contains("player: (0.0, 0.0, -10.0) heading 90", screen);
 		Assert.Contains("treatCountLabels[0]: 1x", screen);
-		Assert.Contains("animalPreviewSprites[0]: animalPreview4", Play.Run("click ToggleHUDPanel\nclick ShowColorsPanel\nshow"));
+		Assert.Contains("animalPreviewSprites[0]: animalPreview2", Play.Run("click ToggleHUDPanel\nclick ShowColorsPanel\nshow"));
 		Assert.Contains("dualJoysticks[0]", screen);
 		Assert.True(Play.Sim.IsBloodOn());
 	}
@@ -68,7 +68,8 @@ public class GameTests {
 	[Fact]
 	public void ColoursUnlockByLevelAndFamilyAndAreSaved(){
 		string prefs = Play.Saved("SeenInstructions=1\ncurLevel=10\nHasMate1=1\n");
-		string screen = Play.Start("click ToggleHUDPanel\nclick ShowColorsPanel\nclick SelectHorse3\nclick SetColor8\nclick SetManeColor2\nshow", prefs);
+		string screen = Play.Start("click ToggleHUDPanel\nclick ShowColorsPanel\nclick SelectHorse3\nclick SetColor4\nclick SetManeColor2\nclick SetColor8\nshow", prefs);
+		Assert.Contains("button SetColor8 is locked", screen);
 		Assert.Contains("colorUnlockables[3].itemLabel: Colour 4", screen);
 		Assert.Contains("colorUnlockables[4].itemLabel: LVL 15", screen);
 		Assert.Contains("colorUnlockables[4].lockPanel: lock", screen);
@@ -76,8 +77,8 @@ public class GameTests {
 		Assert.DoesNotContain("animalSelectLocks[2]", screen);
 		Assert.Contains("animalSelectLocks[1]: lock", screen);
 		Assert.Contains("highlightTransform: highlight at (20.0, 0.0, 0.0)", screen);
-		Assert.Contains("animalPreviewSprites[2]: animalPreview8", screen);
-		Assert.Contains("animalPreviewSprites[2]: animalPreview8", Play.Start("click ToggleHUDPanel\nclick ShowColorsPanel\nshow", prefs));
+		Assert.Contains("animalPreviewSprites[2]: animalPreview4", screen);
+		Assert.Contains("animalPreviewSprites[2]: animalPreview4", Play.Start("click ToggleHUDPanel\nclick ShowColorsPanel\nshow", prefs));
 		Material[] manes = (Material[])Play.Field(Play.Sim, "horseManeMaterials");
 		Assert.Equal("altAnimalManeColors[1]", manes[2].mainTexture.name);
 	}
