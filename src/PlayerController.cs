@@ -123,7 +123,7 @@ public class PlayerController : MonoBehaviour {
 	}
 	// Use this for initialization
 	private void Start () {
-		animationBody[walkBackwardsClipName].speed = runClipSpeed;
+		animationBody[runClipName].speed = runClipSpeed;
 		animationBody[roarClipName].speed = 2f;
 		animationBody[roarFastClipName].speed = 2f;
 		animationBody[pounceClipName].AddMixingTransform(upperBodyTransform);
@@ -579,7 +579,9 @@ public class PlayerController : MonoBehaviour {
 			}
 			SimManager.instance.PlayerHit(dmgAmount);
 			myHudText.Add(-dmgAmount, Color.red, 0.5f, true);
-			CancelEating();
+			if(isEating){
+				CancelEating();
+			}
 		}
 	}
 	
@@ -822,6 +824,7 @@ public class PlayerController : MonoBehaviour {
 		canRoar = true;
 		canRoll = true;
 		canMove = true;
+		canJump = true;
 	    CanAttack();
 		// Restores the walking multiplier for the current level, discarding any running bonus.
 		forceMultiplier = 1f+(curLevel-1)/100f;

@@ -57,6 +57,9 @@ public class HorseTests {
 		Assert.Contains("jumpSoundClip", screen);
 		screen = Play.Run("wait 1\nshow");
 		Assert.Contains("player: (0.0, 0.0, 0.0)", screen);
+		// Killed in the air, the horse comes back able to jump.
+		Play.Run("click Jump\nwait 0.1\nclick ToggleHUDPanel\nclick ShowSettingsPanel\nclick PromptForReset\nclick ResetData\nwait 5");
+		Assert.Contains("player: (0.0, 1.6, 0.0) heading 0 clip jumpingLoop", Play.Run("click Jump\nwait 0.4\nshow"));
 	}
 
 	[Fact]
