@@ -166,6 +166,7 @@ public static class Scene {
 		fishBody.isKinematic = true;
 		fishBody.useGravity = false;
 		fish.AddComponent<FishScript>();
+		fish.AddComponent<EnemyBehaviorController>().enemyIndex = 0;
 		Set(sim, "snackFishList", new SimManager.Dinosaurs[]{
 			Pool(fish, 4, 1, 1),
 			Pool(Animal("Tortoise", "Enemy", EnemyBehaviorController.EnemyType.Lethargic, 1, 30, 150), 2, 1, 1)});

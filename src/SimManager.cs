@@ -969,8 +969,9 @@ public class SimManager : MonoBehaviour {
 		go.SetActive(false);
 		go.transform.parent = dinoPoolHolder;
 		go.transform.position = Vector3.zero;
-		snackFishList[0].pooledDinos.Add(go);
-		snackFishList[0].amountInPool ++;
+		int index = go.GetComponent<EnemyBehaviorController>().enemyIndex;
+		snackFishList[index].pooledDinos.Add(go);
+		snackFishList[index].amountInPool ++;
 		
 		allEnemiesList.Remove(go);
 	}
@@ -2271,6 +2272,10 @@ public class SimManager : MonoBehaviour {
 			mateAnimals[i].transform.position = enemySpawnPoints[Random.Range(0,enemySpawnPoints.Length)].position;
 			mateIsBonded[i] = false;
 			mateIsFollowing[i] = false;
+			mateCurrentLevel[i] = 1;
+			mateCurExperience[i] = 1;
+			mateExperienceToNextLevel[i] = 1000;
+			mateAnimals[i].GetComponent<MateAggressiveScript>().UpdateStatsForLevel(1);
 		}
 		
 		denIsDiscovered = false;
@@ -2304,6 +2309,8 @@ public class SimManager : MonoBehaviour {
 		{
 			Destroy(pup1Animal);
 			hasPup1 = false;
+			pup1CurExperience = 1;
+			pup1ExperienceToNextLevel = 1000;
 			NGUITools.SetActive(pup1LockedPanel, true);
 			NGUITools.SetActive(pup1AvailablePanel, true);
 		}
@@ -2311,6 +2318,8 @@ public class SimManager : MonoBehaviour {
 		{
 			Destroy(pup2Animal);
 			hasPup2 = false;
+			pup2CurExperience = 1;
+			pup2ExperienceToNextLevel = 1000;
 			NGUITools.SetActive(pup2LockedPanel, true);
 			NGUITools.SetActive(pup2AvailablePanel, true);
 		}
@@ -2603,7 +2612,7 @@ public class SimManager : MonoBehaviour {
 			Invoke("PackWakeUp",4f);
 			curPlayer.Sleep();
 			canPackSleep = false;
-			familySleepCooldownSprite.Fire(1.5f);
+			familySleepCooldownSprite.Fire(5);
 			Invoke("CanPackSleepAgain",5);
 			bool haveBond = false;
 			foreach(bool b in mateIsBonded)
