@@ -754,9 +754,9 @@ public class SimManager : MonoBehaviour {
 		
 		// Spawn points are switched on only after every pool is filled, so nothing asks for
 		// animals from an empty pool.
-		foreach(Transform go in enemySpawnPoints)
+		foreach(Transform spawnPoint in enemySpawnPoints)
 		{
-			go.gameObject.SetActive(true);
+			spawnPoint.gameObject.SetActive(true);
 			yield return new WaitForSeconds(0.01f);
 		}
 		
@@ -873,9 +873,9 @@ public class SimManager : MonoBehaviour {
 			// Fish have no idle behaviour, so they are left alone on reset.
 			if(allEnemiesList[i].tag != "Fish")
 			{
-				EnemyIdleBehavior ebc = allEnemiesList[i].GetComponent<EnemyIdleBehavior>();
+				EnemyIdleBehavior idleBehavior = allEnemiesList[i].GetComponent<EnemyIdleBehavior>();
 				allEnemiesList[i].GetComponent<EnemyAggressiveScript>().ReturnToIdle();
-				ebc.ResetState();
+				idleBehavior.ResetState();
 			}
 		}
 	}
@@ -1121,8 +1121,8 @@ public class SimManager : MonoBehaviour {
 		GainExperience(150);
 		Invoke("StopGainingHunger", 2);
 		
-		int dinosDefeated = PlayerPrefs.GetInt("DinosEaten");
-		PlayerPrefs.SetInt("DinosEaten",dinosDefeated+1);
+		int dinosEaten = PlayerPrefs.GetInt("DinosEaten");
+		PlayerPrefs.SetInt("DinosEaten",dinosEaten+1);
 	}
 	
 	public void KilledEnemy(int experienceToGain, GameObject enemyObject)
@@ -1726,22 +1726,21 @@ public class SimManager : MonoBehaviour {
 		return newString;
 	}
 	
-	string GetTimeString(float tempTime)
+	string GetTimeString(float seconds)
 	{
-		double minutes = Mathf.FloorToInt(tempTime);
-		double milliSeconds = tempTime - minutes;
+		double wholeSeconds = Mathf.FloorToInt(seconds);
+		double fraction = seconds - wholeSeconds;
 		
-		int tempMinutes = (int)minutes;
-		int numberOfMins = tempMinutes / 60;
-		int numberOfSecs = tempMinutes % 60;
+		int totalSeconds = (int)wholeSeconds;
+		int numberOfMins = totalSeconds / 60;
+		int numberOfSecs = totalSeconds % 60;
 		
-		// The input is in seconds despite the variable names. Example: 125.37 gives 2 min, 5 s and
-		// about 37 hundredths, so "02:05:37".
-		int numberOfMilSecs = (int)(milliSeconds*100);
+		// Example: 125.37 s gives 2 min, 5 s and about 37 hundredths, so "02:05:37".
+		int numberOfHundredths = (int)(fraction*100);
    
 		string prefixMins = string.Empty;
 		string prefixSecs = string.Empty;
-		string prefixMilSecs = string.Empty;
+		string prefixHundredths = string.Empty;
 		
 		if(numberOfMins < 10)
 		{
@@ -1761,16 +1760,16 @@ public class SimManager : MonoBehaviour {
 			prefixSecs = numberOfSecs.ToString();
 		}
 		
-		if(numberOfMilSecs < 10)
+		if(numberOfHundredths < 10)
 		{
-			prefixMilSecs = "0" + numberOfMilSecs.ToString();
+			prefixHundredths = "0" + numberOfHundredths.ToString();
 		}
 		else
 		{
-			prefixMilSecs = numberOfMilSecs.ToString();
+			prefixHundredths = numberOfHundredths.ToString();
 		}
        
-		string timerText = prefixMins + ":" + prefixSecs + ":" + prefixMilSecs;
+		string timerText = prefixMins + ":" + prefixSecs + ":" + prefixHundredths;
     	return timerText;
 	}
 	
@@ -1811,24 +1810,24 @@ public class SimManager : MonoBehaviour {
 		
 		// Counts from 1, adds one per bonded mate, then 2 if both foals exist or 1 if only the
 		// first does.
-		int eggsMated = 1;
+		int familyCount = 1;
 		foreach(GameObject g in mateAnimals)
 		{
 			MateBehaviorController mbc = g.GetComponent<MateBehaviorController>();
 			if(mbc.isBonded)
 			{
-				eggsMated ++;
+				familyCount ++;
 			}
 		}
 		if(hasPup2)
 		{
-			eggsMated += 2;
+			familyCount += 2;
 		}
 		else if(hasPup1)
 		{
-			eggsMated ++;
+			familyCount ++;
 		}
-		stats_eggsEatenLabel.text = eggsMated.ToString();
+		stats_eggsEatenLabel.text = familyCount.ToString();
 		// Out of 8, matching the eight chest flags and animal facts.
 		stats_bonesFoundLabel.text = PlayerPrefs.GetInt("BonesFound").ToString()+"/8";
 		
