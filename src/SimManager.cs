@@ -686,7 +686,7 @@ public class SimManager : MonoBehaviour {
 			// Fossil index i must line up with fossilPrefabs, fossilSpawnPoints and chestsFound.
 			if(!PlayerPrefs.HasKey("Fossil"+i.ToString()))
 			{
-				GameObject newFossil = (GameObject) Instantiate(fossilPrefabs[i], fossilSpawnPoints[i].position, Quaternion.identity);
+				Instantiate(fossilPrefabs[i], fossilSpawnPoints[i].position, Quaternion.identity);
 			}
 			else
 			{
@@ -1325,8 +1325,7 @@ public class SimManager : MonoBehaviour {
 		// Carries the overflow into the new level instead of discarding it. Example: 1,200 EXP at
 		// level 1 becomes level 2 with 200 EXP toward the next 1,500. Only one level is gained per
 		// call, however large the carry.
-		int leftOver = curExperience - experienceToNextLevel;
-		curExperience = leftOver;
+		curExperience -= experienceToNextLevel;
 		AudioSource.PlayClipAtPoint(levelUPSound, Vector3.zero);
 		// Each level needs 500 more EXP than the one before: level 1 needs 1,000, level 2 needs
 		// 1,500, level 3 needs 2,000. Start and the mate and foal level-ups use the same formula,
@@ -1354,8 +1353,7 @@ public class SimManager : MonoBehaviour {
 	void MateGainLevel(int mateIndex)
 	{
 		mateCurrentLevel[mateIndex] ++;
-		int leftOver = mateCurExperience[mateIndex] - mateExperienceToNextLevel[mateIndex];
-		mateCurExperience[mateIndex] = leftOver;
+		mateCurExperience[mateIndex] -= mateExperienceToNextLevel[mateIndex];
 		mateExperienceToNextLevel[mateIndex] = Mathf.CeilToInt(1000f * (1f + (mateCurrentLevel[mateIndex]-1)/2f));
 		mateAnimals[mateIndex].GetComponent<MateAggressiveScript>().UpdateStatsForLevel(mateCurrentLevel[mateIndex]);
 		
@@ -1365,8 +1363,7 @@ public class SimManager : MonoBehaviour {
 	void Pup1GainLevel()
 	{
 		pup1CurrentLevel ++;
-		int leftOver = pup1CurExperience - pup1ExperienceToNextLevel;
-		pup1CurExperience = leftOver;
+		pup1CurExperience -= pup1ExperienceToNextLevel;
 		pup1ExperienceToNextLevel = Mathf.CeilToInt(1000f * (1f + (pup1CurrentLevel-1)/2f));
 		pup1Animal.GetComponent<MateAggressiveScript>().UpdateStatsForLevel(pup1CurrentLevel);
 		PlayerPrefs.SetInt("pup1CurrentLevel",pup1CurrentLevel);
@@ -1374,8 +1371,7 @@ public class SimManager : MonoBehaviour {
 	void Pup2GainLevel()
 	{
 		pup2CurrentLevel ++;
-		int leftOver = pup2CurExperience - pup2ExperienceToNextLevel;
-		pup2CurExperience = leftOver;
+		pup2CurExperience -= pup2ExperienceToNextLevel;
 		pup2ExperienceToNextLevel = Mathf.CeilToInt(1000f * (1f + (pup2CurrentLevel-1)/2f));
 		pup2Animal.GetComponent<MateAggressiveScript>().UpdateStatsForLevel(pup2CurrentLevel);
 		PlayerPrefs.SetInt("pup2CurrentLevel",pup2CurrentLevel);
@@ -2404,7 +2400,7 @@ public class SimManager : MonoBehaviour {
 			pup1Animal = (GameObject)Instantiate(pup1Prefab, denCenterTransform.position, Quaternion.identity);
 			// A new foal is born at the den centre with level 1 saved straight away.
 			pup1Animal.GetComponent<MateFollowBehavior>().SetBornVariables(denCenterTransform.position);
-			GameObject particles = (GameObject)Instantiate(breedParticles, denCenterTransform.position, Quaternion.identity);
+			Instantiate(breedParticles, denCenterTransform.position, Quaternion.identity);
 			AudioSource.PlayClipAtPoint(breedSound, Vector3.zero);
 			hasPup1 = true;
 			pup1CurrentLevel = 1;
@@ -2420,7 +2416,7 @@ public class SimManager : MonoBehaviour {
 			PlayerPrefs.SetInt("pup2CurrentLevel", 1);
 			pup2Animal = (GameObject)Instantiate(pup2Prefab, denCenterTransform.position, Quaternion.identity);
 			pup2Animal.GetComponent<MateFollowBehavior>().SetBornVariables(denCenterTransform.position);
-			GameObject particles = (GameObject)Instantiate(breedParticles, denCenterTransform.position, Quaternion.identity);
+			Instantiate(breedParticles, denCenterTransform.position, Quaternion.identity);
 			AudioSource.PlayClipAtPoint(breedSound, Vector3.zero);
 			hasPup2 = true;
 			pup2CurrentLevel = 1;
@@ -2841,11 +2837,9 @@ public class SimManager : MonoBehaviour {
 	 	float zPosition = Mathf.Sin(randomAngle) * radius; 
 	 	zPosition = zPosition + playerTrans.position.z; 
 		
-		float yPosition = 0;	
-		
 		// Sampling 10 units below the terrain and then casting down from 50 above that gives a
 		// 100-unit ray that always reaches the ground.
-		yPosition = Terrain.activeTerrain.SampleHeight(new Vector3(xPosition,0,zPosition))-10;
+		float yPosition = Terrain.activeTerrain.SampleHeight(new Vector3(xPosition,0,zPosition))-10;
 		
 	 	RaycastHit hit;
 		float distance = 100;
@@ -2879,9 +2873,7 @@ public class SimManager : MonoBehaviour {
 	 	float zPosition = (Mathf.Sin(randomAngle) * Random.Range(0,radius)); 
 	 	zPosition = zPosition + playerTrans.position.z; 
 		
-		float yPosition = 0;
-		
-		yPosition = Terrain.activeTerrain.SampleHeight(new Vector3(xPosition,0,zPosition))-10;
+		float yPosition = Terrain.activeTerrain.SampleHeight(new Vector3(xPosition,0,zPosition))-10;
 		
 		RaycastHit hit;
 		float distance = 100;
