@@ -91,7 +91,7 @@ public class PlayerController : MonoBehaviour {
 	private bool canRoar = true;
 	private bool canAttack = true;
 	private bool canMove = true;
-	private bool canRoll = true;
+	private bool canAttack3 = true;
 	private bool canJump = true;
 	private bool isDualJoysticks = false;
 
@@ -280,7 +280,7 @@ public class PlayerController : MonoBehaviour {
 					// With the free camera the stick is read as a direction relative to the
 					// camera: Atan2(x, y) gives the heading, e.g. stick right (x=1.9, y=0) turns
 					// the body 90 degrees from the camera's yaw.
-					float newRot = (Mathf.Atan2(rotateAmount*1f, forceAmount*1f)* 180 / Mathf.PI)+camTransform.eulerAngles.y;
+					float newRot = (Mathf.Atan2(rotateAmount, forceAmount)*Mathf.Rad2Deg)+camTransform.eulerAngles.y;
 					myTransform.eulerAngles = new Vector3(0,newRot,0);
 					// Free-camera speed ignores stick magnitude: 2*(1+forceMultiplier), so 4 at
 					// walk at level 1 and 18 when running (multiplier 8).
@@ -356,9 +356,8 @@ public class PlayerController : MonoBehaviour {
 	/// </summary>
 	private void Attack(){
 		if(canAct && canAttack && isAlive && SimManager.instance.HasEnergy()){
-			string useClipName = attack2ClipName;
 			animationBody.Stop();
-            animationBody.CrossFade(useClipName, 0.1f);
+            animationBody.CrossFade(attack2ClipName, 0.1f);
 			// The swipe collider closes after 0.3 s and that also resets the bite stack, so any
 			// swipe hit must be registered inside that window to use the stack.
 			Invoke("DisableSwipeCollider", 0.3f);
@@ -421,21 +420,20 @@ public class PlayerController : MonoBehaviour {
 	}
 	
 	private void Attack3(){
-		// Attack3 has an 8 s cooldown via canRoll; its collider stays enabled for 1 s until
+		// Attack3 has an 8 s cooldown via canAttack3; its collider stays enabled for 1 s until
 		// FinishAttack3.
-		if(canAct && isAlive && SimManager.instance.HasEnergy() && canRoll){
+		if(canAct && isAlive && SimManager.instance.HasEnergy() && canAttack3){
 			canMove = false;
 			canAct = false;
-			canRoll = false;
+			canAttack3 = false;
 			myRigidbody.velocity = Vector3.zero;
 			animationBody.Stop();
-			string useClipName = attack3ClipName;
-			animationBody.CrossFade(useClipName, 0.5f);
+			animationBody.CrossFade(attack3ClipName, 0.5f);
 			attack3Collider.enabled = true;
 			AudioSource.PlayClipAtPoint(attack3SoundClip, myTransform.position);
 			Invoke("PlayIdle", 0.3f);
 			Invoke("FinishAttack3", 1f);
-			Invoke("CanRollAgain", 8f);
+			Invoke("CanAttack3Again", 8f);
 			SimManager.instance.Attack3(8f);
 			RippleWater();
 		}
@@ -454,16 +452,15 @@ public class PlayerController : MonoBehaviour {
 		attack3Collider.enabled = false;
 	}
 	
-	private void CanRollAgain(){
-		canRoll = true;
+	private void CanAttack3Again(){
+		canAttack3 = true;
 	}
 	
 	private void Jump(){
 		if(canAct && isAlive && SimManager.instance.HasEnergy() && canJump && isGrounded){
 			canAct = false;
 			canJump = false;
-			string useClipName = jumpClipName;
-			animationBody.CrossFade(useClipName, 0.1f);
+			animationBody.CrossFade(jumpClipName, 0.1f);
 			AudioSource.PlayClipAtPoint(jumpSoundClip, myTransform.position);
 			if(runDustParticles.isPlaying || runWaterParticles.isPlaying){
 				runDustParticles.Stop();
@@ -747,12 +744,11 @@ public class PlayerController : MonoBehaviour {
 		animationBody.CrossFade(eatFromFloorClipName, 0.3f);
 		// A fish held in the mouth is released only if it is still kinematic; it is unparented and
 		// kept upright on its yaw.
-		if(mouthTreatPosition.transform.childCount > 0){
-			Transform child = mouthTreatPosition.transform.GetChild(0);
+		if(mouthTreatPosition.childCount > 0){
+			Transform child = mouthTreatPosition.GetChild(0);
 			if(child.rigidbody.isKinematic){
 				child.parent = null;
-				Rigidbody childRigid = child.rigidbody;
-				childRigid.isKinematic = false;
+				child.rigidbody.isKinematic = false;
 				child.eulerAngles = new Vector3(0, child.eulerAngles.y, 0);
 			}
 		}
@@ -822,7 +818,7 @@ public class PlayerController : MonoBehaviour {
 		isRunning = false;
 		isWalking = false;
 		canRoar = true;
-		canRoll = true;
+		canAttack3 = true;
 		canMove = true;
 		canJump = true;
 	    CanAttack();
